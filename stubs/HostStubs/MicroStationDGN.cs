@@ -55,62 +55,63 @@ namespace Bentley.Interop.MicroStationDGN
         msdFontTypeWindowsTrueType
     } // enum MsdFontType
 
-    public class Level
+    public abstract class NamedItem
     {
         public string Name { get; private set; }
 
-        public Level(string Name)
+        protected NamedItem(string Name)
         {
             this.Name = Name;
+        } // NamedItem
+    } // class NamedItem
+
+    public class Level : NamedItem
+    {
+        public Level(string Name) : base(Name)
+        {
         } // Level
     } // class Level
 
-    public class LineStyle
+    public class LineStyle : NamedItem
     {
-        public string Name { get; private set; }
-
-        public LineStyle(string Name)
+        public LineStyle(string Name) : base(Name)
         {
-            this.Name = Name;
         } // LineStyle
     } // class LineStyle
 
-    public class Font
+    public class Font : NamedItem
     {
-        public string Name { get; private set; }
         public MsdFontType Type { get; private set; }
 
-        public Font(string Name, MsdFontType Type)
+        public Font(string Name, MsdFontType Type) : base(Name)
         {
-            this.Name = Name;
             this.Type = Type;
         } // Font
     } // class Font
 
-    public class Levels
+    /// <summary>
+    /// A design file's table of levels, line styles or fonts; names match without regard to case.
+    /// </summary>
+    public class NamedItems<T> where T : NamedItem
     {
-        internal readonly List<Level> Items = new List<Level>();
+        internal readonly List<T> Items = new List<T>();
 
-        public Level Find(string Name, object StartAfter)
+        public T Find(string Name, object StartAfter)
         {
-            return Items.Find(L => string.Equals(L.Name, Name, StringComparison.OrdinalIgnoreCase));
+            return Items.Find(Item => string.Equals(Item.Name, Name, StringComparison.OrdinalIgnoreCase));
         } // Find
+    } // class NamedItems
+
+    public class Levels : NamedItems<Level>
+    {
     } // class Levels
 
-    public class LineStyles
+    public class LineStyles : NamedItems<LineStyle>
     {
-        internal readonly List<LineStyle> Items = new List<LineStyle>();
-
-        public LineStyle Find(string Name, object StartAfter)
-        {
-            return Items.Find(S => string.Equals(S.Name, Name, StringComparison.OrdinalIgnoreCase));
-        } // Find
     } // class LineStyles
 
-    public class Fonts
+    public class Fonts : NamedItems<Font>
     {
-        internal readonly List<Font> Items = new List<Font>();
-
         public Font Find(MsdFontType Type, string Name, object StartAfter)
         {
             return Items.Find(F => F.Type == Type && string.Equals(F.Name, Name, StringComparison.OrdinalIgnoreCase));
@@ -157,24 +158,15 @@ namespace Bentley.Interop.MicroStationDGN
         } // let_Font
     } // class TextStyle
 
-    public class Settings
+    /// <summary>
+    /// The level, colour, line style and weight that the active settings and an element both carry.
+    /// </summary>
+    public abstract class Symbolized
     {
         public Level Level { get; private set; }
         public int Color { get; set; }
         public LineStyle LineStyle { get; private set; }
         public int LineWeight { get; set; }
-        public TextStyle TextStyle { get; private set; }
-
-        public Settings(DesignFile File)
-        {
-            Level = File.Levels.Items[0];
-            LineStyle = File.LineStyles.Items[0];
-            TextStyle = new TextStyle();
-            TextStyle.let_Font(File.Fonts.Items[0]);
-            TextStyle.Height = 1.0;
-            TextStyle.Width = 1.0;
-            TextStyle.Justification = MsdTextJustification.msdTextJustificationLeftBaseline;
-        } // Settings
 
         public void let_Level(Level NewLevel)
         {
@@ -185,6 +177,22 @@ namespace Bentley.Interop.MicroStationDGN
         {
             LineStyle = NewLineStyle;
         } // let_LineStyle
+    } // class Symbolized
+
+    public class Settings : Symbolized
+    {
+        public TextStyle TextStyle { get; private set; }
+
+        public Settings(DesignFile File)
+        {
+            let_Level(File.Levels.Items[0]);
+            let_LineStyle(File.LineStyles.Items[0]);
+            TextStyle = new TextStyle();
+            TextStyle.let_Font(File.Fonts.Items[0]);
+            TextStyle.Height = 1.0;
+            TextStyle.Width = 1.0;
+            TextStyle.Justification = MsdTextJustification.msdTextJustificationLeftBaseline;
+        } // Settings
     } // class Settings
 
     public class Workspace
@@ -199,30 +207,15 @@ namespace Bentley.Interop.MicroStationDGN
         } // ConfigurationVariableValue
     } // class Workspace
 
-    public abstract class Element
+    public abstract class Element : Symbolized
     {
-        public Level Level { get; private set; }
-        public int Color { get; set; }
-        public LineStyle LineStyle { get; private set; }
-        public int LineWeight { get; set; }
-
         protected Element(Settings Active)
         {
-            Level = Active.Level;
+            let_Level(Active.Level);
             Color = Active.Color;
-            LineStyle = Active.LineStyle;
+            let_LineStyle(Active.LineStyle);
             LineWeight = Active.LineWeight;
         } // Element
-
-        public void let_Level(Level NewLevel)
-        {
-            Level = NewLevel;
-        } // let_Level
-
-        public void let_LineStyle(LineStyle NewLineStyle)
-        {
-            LineStyle = NewLineStyle;
-        } // let_LineStyle
 
         protected abstract string Shape();
 
