@@ -59,9 +59,9 @@ namespace MicroStationHost
 
         /// <summary>
         /// Hands a key-in to the longest key-in of the table that it starts with, passing the rest
-        /// of it as the handler's argument. Returns false when none fits.
+        /// of it as the handler's argument.
         /// </summary>
-        public static bool Keyin(string KeyinText)
+        public static void Keyin(string KeyinText)
         {
             string Typed = KeyinText.Trim();
             string Match = s_Handlers.Keys.Where(K => Typed.ToUpperInvariant() == K || Typed.ToUpperInvariant().StartsWith(K + " "))
@@ -69,10 +69,9 @@ namespace MicroStationHost
             if (Match == null)
             {
                 Console.WriteLine("Unknown key-in: " + Typed);
-                return false;
+                return;
             } // if
             s_Handlers[Match].Invoke(null, new object[] { Typed.Substring(Match.Length).Trim() });
-            return true;
         } // Keyin
 
         [STAThread]

@@ -62,7 +62,6 @@ namespace Bentley.Civil.Geopak.Services.Geometry.Local
 
     public class GPKChainAccess
     {
-        public string name;
         public List<GPKElementAccess> listOfElements = new List<GPKElementAccess>();
 
         /// <summary>
@@ -90,7 +89,6 @@ namespace Bentley.Civil.Geopak.Services.Geometry.Local
                     if (Words.Length == 2 && string.Equals(Words[1], ChainName, StringComparison.OrdinalIgnoreCase))
                     {
                         TheChain = new GPKChainAccess();
-                        TheChain.name = Words[1];
                     } // if
                     continue;
                 } // if CHAIN

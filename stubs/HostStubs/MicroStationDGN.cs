@@ -363,7 +363,7 @@ namespace Bentley.Interop.MicroStationDGN
         /// <summary>
         /// The stand-in keeps only the attached library's name; its cells carry it.
         /// </summary>
-        public string AttachedCellLibrary { get; private set; }
+        private string AttachedCellLibrary = "";
         private readonly LineStyle ByLevel = new LineStyle("ByLevel");
 
         public Application()
@@ -372,7 +372,6 @@ namespace Bentley.Interop.MicroStationDGN
             ActiveDesignFile = new DesignFile();
             ActiveSettings = new Settings(ActiveDesignFile);
             ActiveModelReference = new ModelReference();
-            AttachedCellLibrary = "";
         } // Application
 
         public LineStyle ByLevelLineStyle()
