@@ -207,7 +207,7 @@ namespace TalroVan
 
                 if (Row.CPType == CPType.PI && Row.Curve != null)
                 {
-                    GPKPointAccess BackPoint = Row.SpiralBk != null
+                    GPKPointAccess BackPoint = Row.SpiralBk != null && Row.SpiralAh != null
                         ? COGOCalculations.PointFromXYZ(Row.SpiralBk.r1XCood, Row.SpiralBk.r1YCood, 0)
                         : COGOCalculations.PointFromXYZ(Row.Curve.pcXCood, Row.Curve.pcYCood, 0);
                     GPKPointAccess AheadPoint = Row.SpiralAh != null
