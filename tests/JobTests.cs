@@ -98,7 +98,8 @@ namespace TalroVan.Tests
             Assert.True(Near(Tangent.EndPoint, 1000 + 600 * Math.Sin(Math.PI / 60), 2000 + 600 * Math.Cos(Math.PI / 60)));
             Assert.Equal(6, Lines.Count(L => L.LineStyle.Name == "2"));
             // The spiral group's curve has a PI of its own, whose back tangent starts at the curve's PC, the SC.
-            Assert.Contains(Lines, L => L.LineStyle.Name == "2" && Near(L.StartPoint, 1561.949147, 3427.612030) && Near(L.EndPoint, 1621.542381, 3550.678039));
+            Assert.Contains(Lines, L => L.LineStyle.Name == "2" && Near(L.StartPoint, 1561.949147, 3427.612030)
+                && Near(L.EndPoint, 1621.542381, 3550.678039));
             Assert.Equal(13, Lines.Count(L => Math.Abs(Math.Sqrt(Math.Pow(L.EndPoint.X - L.StartPoint.X, 2)
                 + Math.Pow(L.EndPoint.Y - L.StartPoint.Y, 2)) - 20) < 1e-6));
             // The PC's label stands 25 to the left of the 3 degree bearing, outside the right turn.
