@@ -208,10 +208,9 @@ namespace TalroVan {
                 DMS1 = (DMS1 - D) * 60;
                 double M = System.Math.Truncate(DMS1);
                 double S = (DMS1 - M) * 60;
-                // Unlike ConvertDegreesToDMS, the carry test rounds seconds to whole seconds, so
-                // seconds from 59.5 upward become a full minute. Minutes and degrees print here
-                // without zero padding.
-                if (System.Math.Round(S) == 60) {
+                // As in ConvertDegreesToDMS, seconds that round to 60.00 are carried into the
+                // minute. Minutes and degrees print here without zero padding.
+                if (System.Math.Round(S, 2) == 60) {
                     M = M + 1;
                     S = 0;
                 }
@@ -376,7 +375,7 @@ namespace TalroVan {
             Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess LastPoint = null;
             // LastSpiral and LastCurve carry the entry spiral and curve forward so later PI rows
             // can refer to them. PTCPData holds a curve's PT row, which the following type 2
-            // spiral may add instead of the curve branch.
+            // spiral may add instead of the curve branch; it is cleared once added.
             Bentley.Civil.Geopak.Services.Geometry.Local.GPKSpiralAccess LastSpiral = null;
             Bentley.Civil.Geopak.Services.Geometry.Local.GPKCurveAccess LastCurve = null;
             CPData AheadCPData = null;
@@ -476,7 +475,7 @@ namespace TalroVan {
                             CPData EqCPData = new CPData(CPType.EQ, ElementPoint, BearingBk, BearingAh);
                             EqCPData.BearingBk = BearingBk;
                             EqCPData.StationBk = PIStation;
-                            AheadCPData.Station = ElementPoint.beginStation;
+                            EqCPData.Station = ElementPoint.beginStation;
                             EqCPData.StationAh = ElementPoint.beginStation;
                             AheadCPData.SweepDir = -1;
                             Values.Add(EqCPData);
@@ -658,6 +657,7 @@ namespace TalroVan {
                         PTCPData.SweepDir = (int)Sweep;
                         if (GenPI) {
                             Values.Add(PTCPData);
+                            PTCPData = null;
                             BearingBk = -1;
                         }
                         // LastPoint shares the PTPoint object, and its station becomes the curve's
@@ -697,7 +697,8 @@ namespace TalroVan {
                         // Type 1 is handled as an entry spiral: it opens a run at the TS, sets the
                         // back bearing to azb, and emits TS, SD and SC rows, with the SC row at
                         // the r2 point at the begin station plus |length|. LastSpiral keeps the
-                        // spiral for the PI rows of the curve and exit spiral that follow.
+                        // spiral for the PI rows of the curve and exit spiral that follow, and
+                        // LastCurve is cleared so that only a curve after it joins the group.
                         if (Spiral.type == 1) {
                             RefPoint = TSPoint;
                             BearingBk = Spiral.azb;
@@ -731,6 +732,7 @@ namespace TalroVan {
                             AheadCPData.SweepDir = (int)Sweep;
                             Values.Add(AheadCPData);
                             LastSpiral = Spiral;
+                            LastCurve = null;
                         }
                         else if (Spiral.type == 2) {
                             // Type 2 is handled as an exit spiral. If no run is open, azb becomes
@@ -761,8 +763,12 @@ namespace TalroVan {
                             }
                             // The PT row held from the preceding curve is added here, after the
                             // overall PI and before the CS row, because the curve branch did not
-                            // add it when a non-entry spiral followed.
-                            Values.Add(PTCPData);
+                            // add it when a non-entry spiral followed. With no PT row held,
+                            // as after an entry spiral, none is added.
+                            if (PTCPData != null) {
+                                Values.Add(PTCPData);
+                                PTCPData = null;
+                            }
                             // CSRow
                             AheadCPData = new CPData(CPType.CS, TSPoint, Spiral.azb, Spiral.azb);
                             // The CS row is placed at the r1 point and the ST row at the r2 point,

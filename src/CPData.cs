@@ -310,7 +310,7 @@ namespace TalroVan
                         else
                         {
                             // a spiral ah exists, no second spiral, maybe it's a SCS or a two point curve
-                            if (Math.Abs(SpiralAh.length) > 0.01)
+                            if (SpiralAh != null && Math.Abs(SpiralAh.length) > 0.01)
                             {
                                 strDelta = COGOCalculations.DeltaStringFromTwoBearings(SpiralAh.azb, SpiralAh.azh, false);
                                 if (strDelta != "")
@@ -350,14 +350,17 @@ namespace TalroVan
                 }
 
                 // The key stations close the label. T.S. and S.C. come from the back spiral's and
-                // the curve's begin stations, or P.C. comes from the curve alone when there is no
-                // back spiral.
+                // the curve's begin stations, with no S.C. when spirals meet without a curve, or
+                // P.C. comes from the curve alone when there is no back spiral.
                 if (SpiralBk != null)
                 {
                     strOut = "T.S. STA. " + SpiralBk.beginStation.ToString("#0+00.00");
                     LLabelOut.Add(strOut);
-                    strOut = "S.C. STA. " + Curve.beginStation.ToString("#0+00.00");
-                    LLabelOut.Add(strOut);
+                    if (Curve != null)
+                    {
+                        strOut = "S.C. STA. " + Curve.beginStation.ToString("#0+00.00");
+                        LLabelOut.Add(strOut);
+                    }
                 }
                 else if (Curve != null)
                 {

@@ -148,9 +148,9 @@ namespace TalroVan
         } // Warn
 
         /// <summary>
-        /// Looks at each angle point without a curve. A turn of CurveTol or more is a missing
-        /// curve, and only warned of; a smaller one of KinkTol or more is a kink, and when the
-        /// settings ask for it the user may stop the drawing there. Returns false when stopped.
+        /// Looks at each angle point without a curve or spirals. A turn of CurveTol or more is a
+        /// missing curve, and only warned of; a smaller one of KinkTol or more is a kink, and when
+        /// the settings ask for it the user may stop the drawing there. Returns false when stopped.
         /// </summary>
         private bool CheckAngles(List<CPData> Rows)
         {
@@ -158,7 +158,7 @@ namespace TalroVan
             foreach (CPData Row in Rows)
             {
                 if ((Row.CPType == CPType.PI || Row.CPType == CPType.PO) && Row.Curve == null
-                    && Row.BearingBk != -1 && Row.BearingAh != -1)
+                    && Row.SpiralAh == null && Row.BearingBk != -1 && Row.BearingAh != -1)
                 {
                     double Deflection = Math.Abs(COGOCalculations.CalculateDeflection(Row.BearingBk, Row.BearingAh));
                     string Station = Row.Station.ToString("#0+00.00");
@@ -205,7 +205,7 @@ namespace TalroVan
                     PlaceCell(Scale.FtrPCCell, Row.GPKPoint);
                 } // else if
 
-                if (Row.CPType == CPType.PI && Row.Curve != null)
+                if (Row.CPType == CPType.PI && (Row.Curve != null || Row.SpiralBk != null))
                 {
                     GPKPointAccess BackPoint = Row.SpiralBk != null && Row.SpiralAh != null
                         ? COGOCalculations.PointFromXYZ(Row.SpiralBk.r1XCood, Row.SpiralBk.r1YCood, 0)

@@ -1,6 +1,6 @@
 /*
  * One test a job: the host loads the add-in, and the GPKTANGENTS key-in's form lists types and
- * scales, draws a sample chain, stops at a kink, and says what is missing.
+ * scales, draws the sample chains, stops at a kink, and says what is missing.
  */
 namespace TalroVan.Tests
 {
@@ -108,6 +108,22 @@ namespace TalroVan.Tests
             Assert.Equal(ActiveColor, Active.Color);
             Assert.Equal(ActiveHeight, Active.TextStyle.Height);
         } // DrawPlacesCellsLinesAndLabelsWithScaleSymbology
+
+        [Fact]
+        public void DrawSpiralsMeetingWithoutACurve()
+        {
+            List<string> Seen;
+            List<Element> Drawn = Draw("SPIRALS", DialogResult.OK, out Seen);
+
+            Assert.Empty(Seen);
+            // The group's tangents run from the TS; its label takes nothing from the curve before it.
+            Assert.Contains(Drawn.OfType<LineElement>(), L => L.LineStyle.Name == "2" && Near(L.StartPoint, 51.794919, 243.301270));
+            List<string> Texts = Drawn.OfType<TextElement>().Select(T => T.Text).ToList();
+            // The curve's P.T. is labelled once at its PI and once at its own row, and not again by the group.
+            Assert.Equal(2, Texts.Count(T => T == "P.T. STA. 2+04.72"));
+            Assert.Equal(new[] { "  St= 33.43", "T.S. STA. 2+54.72", "C.S. STA. 3+54.72", "S.T. STA. 4+54.72" },
+                Texts.Skip(Texts.IndexOf("  St= 33.43")).Take(4));
+        } // DrawSpiralsMeetingWithoutACurve
 
         [Fact]
         public void KinkPromptStopsDrawingOnNo()
