@@ -499,10 +499,10 @@ namespace TalroVan {
                         Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess PTPoint = PointFromXYZ(Curve.ptXCood, Curve.ptYCood, 0);
                         Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess CurvePIPoint = CurvePI(Curve);
                         double Sweep = Curve.deltang / System.Math.Abs(Curve.deltang);
-                        // ChordLength holds R * |delta| in radians, the length along the arc, e.g.
+                        // ArcLength holds R * |delta| in radians, the length along the arc, e.g.
                         // R = 500 and delta = 30 give 261.80. The PT station is the begin station
                         // plus this value.
-                        double ChordLength = System.Math.Abs(Curve.radius * Curve.deltang * System.Math.PI / 180);
+                        double ArcLength = System.Math.Abs(Curve.radius * Curve.deltang * System.Math.PI / 180);
                         // Adding Sweep * 90 to the bearing from the center to the PC or PT turns
                         // the radius into the direction of travel at that end.
                         double CurveBkDirection = BearingOfTwoPointsInDegrees(CenterPoint, PCPoint, Sweep * 90);
@@ -569,7 +569,7 @@ namespace TalroVan {
                         // and delta = 30 give 1000, 1000 + 500 * tan 15 = 1133.97, and 1000 +
                         // 261.80 = 1261.80.
                         AheadCPData.Station = Curve.beginStation + Curve.radius * System.Math.Tan(0.5 * System.Math.Abs(Curve.deltang * System.Math.PI / 180));
-                        AheadCPData.StationAh = Curve.beginStation + ChordLength;
+                        AheadCPData.StationAh = Curve.beginStation + ArcLength;
                         AheadCPData.SweepDir = (int)Sweep;
                         Values.Add(AheadCPData);
                         // A separate PI row at the same point and station links the curve to the
@@ -651,7 +651,7 @@ namespace TalroVan {
                         // direction found above.
                         PTCPData = new CPData(CPType.PT, PTPoint, BearingAh, BearingAh);
                         PTCPData.Curve = Curve;
-                        PTCPData.StationBk = Curve.beginStation + ChordLength;
+                        PTCPData.StationBk = Curve.beginStation + ArcLength;
                         PTCPData.Station = PTCPData.StationBk;
                         PTCPData.StationAh = PTCPData.StationBk;
                         PTCPData.SweepDir = (int)Sweep;
@@ -661,9 +661,9 @@ namespace TalroVan {
                             BearingBk = -1;
                         }
                         // LastPoint shares the PTPoint object, and its station becomes the curve's
-                        // end station, the begin station plus ChordLength.
+                        // end station, the begin station plus ArcLength.
                         LastPoint = PTPoint;
-                        LastPoint.station = Curve.beginStation + ChordLength;
+                        LastPoint.station = Curve.beginStation + ArcLength;
                     }
                     else if (Element.GetType() == typeof(Bentley.Civil.Geopak.Services.Geometry.Local.GPKSpiralAccess)) {
                         Bentley.Civil.Geopak.Services.Geometry.Local.GPKSpiralAccess Spiral = (Bentley.Civil.Geopak.Services.Geometry.Local.GPKSpiralAccess)Element;
