@@ -314,11 +314,11 @@ namespace TalroVan {
             // Interpolation parameter from the center through the PC, where 1 reaches the PC. 1 +
             // 105 / 100 = 2.05 puts the line's end 105 beyond the PC; dividing by the measured
             // center-to-PC distance makes the extension 105 in drawing units.
-            double Distance = 1 + D / Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dDistanceXY(ref CircleCenter, ref PCPoint);
+            double Fraction = 1 + D / Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dDistanceXY(ref CircleCenter, ref PCPoint);
             // The PT line reuses the same parameter, which gives the same extension because the PT
             // lies on the same circle as the PC.
-            Bentley.Interop.MicroStationDGN.Point3d TanPoint1 = Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dInterpolate(ref CircleCenter, Distance, ref PCPoint);
-            Bentley.Interop.MicroStationDGN.Point3d TanPoint2 = Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dInterpolate(ref CircleCenter, Distance, ref PTPoint);
+            Bentley.Interop.MicroStationDGN.Point3d TanPoint1 = Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dInterpolate(ref CircleCenter, Fraction, ref PCPoint);
+            Bentley.Interop.MicroStationDGN.Point3d TanPoint2 = Bentley.MicroStation.InteropServices.Utilities.ComApp.Point3dInterpolate(ref CircleCenter, Fraction, ref PTPoint);
             Bentley.Interop.MicroStationDGN.LineElement Line1 = Bentley.MicroStation.InteropServices.Utilities.ComApp.CreateLineElement2(null, ref PCPoint, ref TanPoint1);
             Bentley.Interop.MicroStationDGN.LineElement Line2 = Bentley.MicroStation.InteropServices.Utilities.ComApp.CreateLineElement2(null, ref PTPoint, ref TanPoint2);
             // The PC and PT lines turn a quarter turn in opposite senses, and the sign of deltang
@@ -813,24 +813,24 @@ namespace TalroVan {
 
         /// <summary>
         /// Intersects two unbounded lines, each given by a point and an azimuth, by making a second
-        /// point 100 units along each bearing. Number is the cross product of (Point2 - Point1)
-        /// with the second direction, and Denom is the cross product of the two directions. Only X
-        /// and Y of IntersectPoint are written, and on parallel lines it is left unchanged and
-        /// false is returned.
+        /// point 100 units along each bearing. Numerator is the cross product of (Point2 -
+        /// Point1) with the second direction, and Denom is the cross product of the two directions.
+        /// Only X and Y of IntersectPoint are written, and on parallel lines it is left unchanged
+        /// and false is returned.
         /// </summary>
         public static bool Intersect(Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess Point1, double Bearing1, Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess Point2, double Bearing2, ref Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess IntersectPoint) {
             Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess Ang1Point = LocatePoint(Point1, Bearing1, 100);
             Bentley.Civil.Geopak.Services.Geometry.Local.GPKPointAccess Ang2Point = LocatePoint(Point2, Bearing2, 100);
-            double Number = (Point1.yCoord - Point2.yCoord) * (Ang2Point.xCoord - Point2.xCoord) - (Point1.xCoord - Point2.xCoord) * (Ang2Point.yCoord - Point2.yCoord);
+            double Numerator = (Point1.yCoord - Point2.yCoord) * (Ang2Point.xCoord - Point2.xCoord) - (Point1.xCoord - Point2.xCoord) * (Ang2Point.yCoord - Point2.yCoord);
             double Denom = (Ang1Point.xCoord - Point1.xCoord) * (Ang2Point.yCoord - Point2.yCoord) - (Ang1Point.yCoord - Point1.yCoord) * (Ang2Point.xCoord - Point2.xCoord);
             if (Denom == 0) {
                 // LINES ARE PARALLEL
                 return false;
             }
             // TempD counts 100-unit steps along the first line and is negative when the crossing
-            // lies behind Point1. E.g. (0,0) at bearing 0 and (50,50) at bearing 270 give Number
-            // 5000 and Denom 10000, so TempD = 0.5 and the result is (0,50).
-            double TempD = Number / Denom;
+            // lies behind Point1. E.g. (0,0) at bearing 0 and (50,50) at bearing 270 give
+            // Numerator 5000 and Denom 10000, so TempD = 0.5 and the result is (0,50).
+            double TempD = Numerator / Denom;
             IntersectPoint.xCoord = Point1.xCoord + TempD * (Ang1Point.xCoord - Point1.xCoord);
             IntersectPoint.yCoord = Point1.yCoord + TempD * (Ang1Point.yCoord - Point1.yCoord);
             return true;
