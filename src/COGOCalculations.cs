@@ -116,7 +116,7 @@ namespace TalroVan {
             // A zero turn formats as an empty string, so no direction is appended and the result
             // stays empty.
             if (IncludeDirection && (PrintValue != "")) {
-                PrintValue = PrintValue + Direction + "";
+                PrintValue = PrintValue + Direction;
             }
             return PrintValue;
         }

@@ -218,7 +218,7 @@ namespace TalroVan
                                         // The value is upper-cased before comparison, so y and Y
                                         // both turn the prompt on. Any other value, including an
                                         // empty one, turns it off.
-                                        if (TheAttribute.Value.ToString().ToUpper() == "Y")
+                                        if (TheAttribute.Value.ToUpper() == "Y")
                                         {
                                             TheGpkTangentsData.ShowKinkPrompt = true;
                                         } // if
